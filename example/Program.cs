@@ -15,6 +15,8 @@ namespace Example
         private static void Main()
         {
             var table = new TableLayoutPanelPx { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 2 };
+            table.RowStyles.Add(new RowStyle(SizeType.Absolute, 60));
+            table.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
             var button = new ArcButton { Text = "Append", BackColorEx = ArcButtonBackColor.Orange };
             var panel = new PanelEx { BorderColor = Color.Red, BorderMargin = "1,2,3,4", Dock = DockStyle.Fill };
             var box = new RichTextBoxLine { Dock = DockStyle.Fill, ColorDoubleText = Color.Blue };
