@@ -25,10 +25,6 @@ int GetScrollPos(void *hWnd, int nBar)
         return 0;
     }
     mono_field_get_value(owner, mono_class_get_field_from_name(textBox, nBar == SB_HORZ ? "hscroll" : "vscroll"), &bar);
-    if (bar == NULL)
-    {
-        return 0;
-    }
     MonoObject *value = mono_property_get_value(mono_class_get_property_from_name(scrollBar, "Value"), bar, NULL, NULL);
     return *(int *)mono_object_unbox(value);
 }

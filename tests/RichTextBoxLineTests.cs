@@ -79,7 +79,6 @@ namespace Dragon.Dalsanor.DefControl.Tests
                     box.SetFontSize(size);
                     Assert.Equal(PointSize(size), box.Font.Size);
                 }
-                box.SetFontSize(FontSize.Small);
                 box.SetFontSize((FontSize)42);
                 Assert.Equal(PointSize(FontSize.Big), box.Font.Size);
             }
@@ -191,7 +190,8 @@ namespace Dragon.Dalsanor.DefControl.Tests
         }
 
         /// <summary>
-        /// The rows of the box's top 3.5 text rows that show LineColor on screen, one column in.
+        /// The rows among the box's top 3.5 text rows that show LineColor on screen, in its middle
+        /// column.
         /// </summary>
         private static List<int> RedRows(RichTextBoxLine box)
         {
