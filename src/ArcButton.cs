@@ -81,8 +81,10 @@ namespace Dragon.Dalsanor.DefControl
             // With the default 63×27 size this is (-1,-1) to (63,26), so the region starts one
             // pixel beyond the left and top edges.
             Rectangle rect = new Rectangle(-1, -1, Width + 1, Height);
-            GraphicsPath path = GetRoundedRectPath(rect, 8);//设置半圆弧形        
-            Region = new Region(path);
+            using (GraphicsPath path = GetRoundedRectPath(rect, 8))//设置半圆弧形
+            {
+                Region = new Region(path);
+            }
         }
 
         /// <summary>

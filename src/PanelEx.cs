@@ -42,7 +42,7 @@ namespace Dragon.Dalsanor.DefControl
             DoubleBuffered = true;
         }
 
-        [DefaultValue(typeof(Color), "#A7A6AA")]
+        [DefaultValue(typeof(Color), "Transparent")]
         [Description("获得或设置控件的边框颜色")]
         [System.ComponentModel.Category("外观")]
         public Color BorderColor

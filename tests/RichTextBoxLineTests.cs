@@ -34,6 +34,18 @@ namespace Dragon.Dalsanor.DefControl.Tests
                     box.Select(i * 2, 1);
                     Assert.Equal(expected[i].ToArgb(), box.SelectionColor.ToArgb());
                 }
+
+                // A selection in the middle keeps its colour, and the new pieces still start with
+                // the single colours.
+                box.Select(2, 1);
+                box.AppendTextEx("e\r\nf");
+                Assert.Equal("a\nb\nc\nd\ne\nf\n", box.Text);
+                expected = new[] { Color.Black, Color.Blue, Color.Black, Color.Blue, Color.Black, Color.Blue };
+                for (var i = 0; i < expected.Length; i++)
+                {
+                    box.Select(i * 2, 1);
+                    Assert.Equal(expected[i].ToArgb(), box.SelectionColor.ToArgb());
+                }
             }
         }
 

@@ -61,6 +61,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             set
             {
                 _linecolor = value;
+                _pen.Dispose();
                 _pen = new Pen(_linecolor);
                 this.Invalidate();
             }
@@ -119,7 +120,9 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             for (var i = 0; i < arr.Length; i++)
             {
                 // Counting restarts at each call, not from the existing text: the 1st, 3rd, 5th
-                // piece use the single colours and the 2nd, 4th use the double colours.
+                // piece use the single colours and the 2nd, 4th use the double colours. The caret
+                // goes to the end first, so the colours apply there and not to a selection.
+                this.Select(this.TextLength, 0);
                 if ((i + 1) % 2 == 0)
                 {
                     SelectionColor = ColorDoubleText;
@@ -159,6 +162,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             if (disposing && (components != null))
             {
                 components.Dispose();
+                _pen.Dispose();
             }
             base.Dispose(disposing);
         }
