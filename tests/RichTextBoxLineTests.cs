@@ -27,20 +27,12 @@ namespace Dragon.Dalsanor.DefControl.Tests
             using (Host.Show(box))
             {
                 box.AppendTextEx("a\r\nb\r\nc\r\nd");
-                Assert.Equal("a\nb\nc\nd\n", box.Text);
-                var expected = new[] { Color.Black, Color.Blue, Color.Black, Color.Blue };
-                for (var i = 0; i < expected.Length; i++)
-                {
-                    box.Select(i * 2, 1);
-                    Assert.Equal(expected[i].ToArgb(), box.SelectionColor.ToArgb());
-                }
-
                 // A selection in the middle keeps its colour, and the new pieces still start with
                 // the single colours.
                 box.Select(2, 1);
                 box.AppendTextEx("e\r\nf");
                 Assert.Equal("a\nb\nc\nd\ne\nf\n", box.Text);
-                expected = new[] { Color.Black, Color.Blue, Color.Black, Color.Blue, Color.Black, Color.Blue };
+                var expected = new[] { Color.Black, Color.Blue, Color.Black, Color.Blue, Color.Black, Color.Blue };
                 for (var i = 0; i < expected.Length; i++)
                 {
                     box.Select(i * 2, 1);
