@@ -29,8 +29,8 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
         [Description("双行背景颜色")]
         public Color ColorDoubleBack
         {
-            get { return _cdb; }
-            set { _cdb = value; }
+            get { return _doubleBackColor; }
+            set { _doubleBackColor = value; }
         }
 
         [Description("双行文本颜色")]
@@ -43,8 +43,8 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
         [Description("单行背景颜色")]
         public Color ColorSingleBack
         {
-            get { return _csb; }
-            set { _csb = value; }
+            get { return _singleBackColor; }
+            set { _singleBackColor = value; }
         }
 
         [Description("单行文本颜色")]
@@ -201,15 +201,15 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             string text;
             if (!_descriptionDictionary.TryGetValue(en, out text))
             {
-                lock (_obj)
+                lock (_descriptionLock)
                 {
                     if (!_descriptionDictionary.TryGetValue(en, out text))
                     {
-                        var typeEx = en.GetType();
-                        var fieldInfo = typeEx.GetMember(en.ToString());
-                        if (fieldInfo.Length > 0)
+                        var type = en.GetType();
+                        var members = type.GetMember(en.ToString());
+                        if (members.Length > 0)
                         {
-                            var descriptionAttributes = fieldInfo[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
+                            var descriptionAttributes = members[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
                             if (descriptionAttributes.Length > 0)
                                 text = ((DescriptionAttribute)descriptionAttributes[0]).Description;
                         }
@@ -276,10 +276,10 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
                     var everyHeight = Math.Ceiling(sizef.Height);
                     // Bar 1 is the vertical bar. Taking the position modulo the row height shifts
                     // the lines with the text: rows of 17 and position 40 put lines at 11, 28, 45.
-                    var p = GetScrollPos(this.Handle, 1);
+                    var scrollPosition = GetScrollPos(this.Handle, 1);
                     for (int i = 1; i < count + 2; i++)
                     {
-                        var py = (float)(i * everyHeight - p % everyHeight);
+                        var py = (float)(i * everyHeight - scrollPosition % everyHeight);
                         graphics.DrawLine(_pen, 0, py, Width, py);
                     }
                     using (Graphics g1 = this.CreateGraphics())
@@ -365,13 +365,13 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             Redo();
         }
 
-        private Color _cdb = Color.White;
+        private Color _doubleBackColor = Color.White;
         private Color _doubleTextColor = Color.Black;
-        private Color _csb = Color.White;
+        private Color _singleBackColor = Color.White;
         private Color _singleTextColor = Color.Black;
         private bool _showline = true;
         private readonly Dictionary<Enum, string> _descriptionDictionary = new Dictionary<Enum, string>();
-        private readonly object _obj = new object();
+        private readonly object _descriptionLock = new object();
 
         protected override void WndProc(ref Message m)
         {
