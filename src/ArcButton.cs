@@ -90,11 +90,10 @@ namespace Dragon.Dalsanor.DefControl
         /// <summary>
         /// 获取圆角矩形区域路径
         /// </summary>
-        private GraphicsPath GetRoundedRectPath(Rectangle rect, int radius)
+        private GraphicsPath GetRoundedRectPath(Rectangle rect, int diameter)
         {
-            // The radius value is used as the arc box size, so 8 gives 8×8 arc boxes, which is a
-            // 4-pixel corner radius.
-            int diameter = radius;
+            // The diameter is the arc box size, so 8 gives 8×8 arc boxes, which is a 4-pixel
+            // corner radius.
             Rectangle arcRect = new Rectangle(rect.Location, new Size(diameter, diameter));
             GraphicsPath path = new GraphicsPath();
             // The corners are added clockwise from top-left, with start angles 180, 270, 0 and 90,
