@@ -116,8 +116,8 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
         {
             // Splits only on "\r\n", and every piece gets a newline, the last one too. An empty
             // string still appends one newline. A null string throws.
-            var arr = str.Split(new[] { "\r\n" }, StringSplitOptions.None);
-            for (var i = 0; i < arr.Length; i++)
+            var pieces = str.Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (var i = 0; i < pieces.Length; i++)
             {
                 // Counting restarts at each call, not from the existing text: the 1st, 3rd, 5th
                 // piece use the single colours and the 2nd, 4th use the double colours. The caret
@@ -133,7 +133,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
                     SelectionColor = ColorSingleText;
                     SelectionBackColor = ColorSingleBack;
                 }
-                this.AppendText(arr[i]);
+                this.AppendText(pieces[i]);
                 this.AppendText(Environment.NewLine);
             }
         }
@@ -282,9 +282,9 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
                         var py = (float)(i * everyHeight - scrollPosition % everyHeight);
                         graphics.DrawLine(_pen, 0, py, Width, py);
                     }
-                    using (Graphics g1 = this.CreateGraphics())
+                    using (Graphics controlGraphics = this.CreateGraphics())
                     {
-                        g1.DrawImage(bitmap, 0, 0);
+                        controlGraphics.DrawImage(bitmap, 0, 0);
                     }
                 }
             }
@@ -341,8 +341,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
         {
             // Clipboard text is appended at the end, not at the caret or selection, with
             // alternating line colours.
-            var ss = Clipboard.GetText();
-            AppendTextEx(ss);
+            AppendTextEx(Clipboard.GetText());
         }
 
         private void toolStripMenuItem3_Click(object sender, EventArgs e)
