@@ -186,9 +186,9 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
                 var mod = _standardHeight % everyRowHeight;
                 // Unhooked so this resize does not overwrite the remembered height, which keeps
                 // repeated calls from shrinking the box further.
-                this.SizeChanged -= RichBoxEx_SizeChanged;
+                this.SizeChanged -= RichTextBoxLine_SizeChanged;
                 this.Height = _standardHeight - (int)mod + 5;
-                this.SizeChanged += RichBoxEx_SizeChanged;
+                this.SizeChanged += RichTextBoxLine_SizeChanged;
             }
         }
 
@@ -294,7 +294,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
         /// Enter flips the colours for the new line, based on the colour at the caret. Ctrl+V is
         /// marked handled so the key does not go through the normal paste path.
         /// </summary>
-        private void RichBoxEx_KeyDown(object sender, KeyEventArgs e)
+        private void RichTextBoxLine_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyData == Keys.Enter)
             {
@@ -315,7 +315,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             }
         }
 
-        private void RichBoxEx_VScroll(object sender, EventArgs e)
+        private void RichTextBoxLine_VScroll(object sender, EventArgs e)
         {
             // Refresh repaints, and the WM_PAINT override then draws the lines again at the new
             // offset.
@@ -326,7 +326,7 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             }
         }
 
-        private void RichBoxEx_SizeChanged(object sender, EventArgs e)
+        private void RichTextBoxLine_SizeChanged(object sender, EventArgs e)
         {
             // Every resize becomes the target height that FixSize(0) fits to.
             _standardHeight = Height;
@@ -476,14 +476,14 @@ namespace Dragon.Dalsanor.DefControl.DalsanorRichTextBox
             this.toolStripMenuItem6.Text = "重做";
             this.toolStripMenuItem6.Click += new System.EventHandler(this.toolStripMenuItem6_Click);
             // 
-            // RichBoxEx
+            // RichTextBoxLine
             // 
             this.ContextMenuStrip = this.rtExCMenu;
             this.Name = "UserControl1";
             this.Size = new System.Drawing.Size(427, 298);
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.RichBoxEx_KeyDown);
-            this.VScroll += new System.EventHandler(this.RichBoxEx_VScroll);
-            this.SizeChanged += new System.EventHandler(this.RichBoxEx_SizeChanged);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.RichTextBoxLine_KeyDown);
+            this.VScroll += new System.EventHandler(this.RichTextBoxLine_VScroll);
+            this.SizeChanged += new System.EventHandler(this.RichTextBoxLine_SizeChanged);
             this.rtExCMenu.ResumeLayout(false);
             this.ResumeLayout(false);
 
